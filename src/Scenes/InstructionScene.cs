@@ -8,8 +8,8 @@ using Microsoft.Xna.Framework.Content;
 namespace Rolling_Thunder.Scenes
 {
     /// <summary>
-    /// Shows the instructions background. A fresh press of B on any of the four controllers returns
-    /// to the start screen.
+    /// Shows the instructions background. A fresh press of B on any of the four controllers, or of
+    /// Escape, returns to the start screen.
     /// </summary>
     public class InstructionScene : Scene
     {
@@ -18,6 +18,7 @@ namespace Rolling_Thunder.Scenes
         private List<GamePadState> m_currentGamePadStates;
         private List<GamePadState> m_previousGamePadStates;
         private Sprite background;
+        protected string m_backgroundName = @"backgrounds/instructions";
 
         public InstructionScene(Game game)
             : base(game)
@@ -39,7 +40,7 @@ namespace Rolling_Thunder.Scenes
         public override void Initialize()
         {
             SpriteBatch spriteBatch = SpriteBatch;
-            Texture2D theTexture = Game.Content.Load<Texture2D>(@"backgrounds/instructions");
+            Texture2D theTexture = Game.Content.Load<Texture2D>(m_backgroundName);
             background = new Sprite(Game);
             background.Initialize(ref theTexture, ref spriteBatch);
             base.Initialize();
@@ -68,8 +69,11 @@ namespace Rolling_Thunder.Scenes
                     }
                 }
             }
-            // The keyboard state is tracked but never checked, so the keyboard cannot leave this
-            // screen.
+            // Escape works like B, on the press edge.
+            if (keyboardStateCurrent.IsKeyDown(Keys.Escape) && keyboardStatePrevious.IsKeyUp(Keys.Escape))
+            {
+                sceneManager.ChangeScene(SceneManager.GameScenes.Start);
+            }
             keyboardStatePrevious = keyboardStateCurrent;
             // The previous states must be saved after the button checks. Saving them earlier would
             // make them equal the current states, and no press would ever be seen.

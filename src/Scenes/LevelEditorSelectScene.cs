@@ -7,6 +7,7 @@ namespace Rolling_Thunder.Scenes
     using Microsoft.Xna.Framework.Graphics;
     using Microsoft.Xna.Framework.Input;
     using Microsoft.Xna.Framework.Storage;
+    using Rolling_Thunder.Sprites;
 
     /// <summary>
     /// This scene lets the player pick one of the user-made levels.

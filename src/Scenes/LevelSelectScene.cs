@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.GamerServices;
 using Rolling_Thunder.Sprites;
@@ -152,6 +151,7 @@ namespace Rolling_Thunder.Scenes
 
             SceneManager sceneManager = (SceneManager)(Game.Services.GetService(typeof(SceneManager)));
 
+            keyboardStateCurrent = Keyboard.GetState();
             if (keyboardStateCurrent.IsKeyDown(Keys.Right) && !keyboardStatePrevious.IsKeyDown(Keys.Right))
             {
                 if (m_selection < m_numberOfLevels - 1)
@@ -221,10 +221,9 @@ namespace Rolling_Thunder.Scenes
                     // This keeps the press that opened this scene from picking a level.
                     m_justEntered = false;
                 }
-            // && binds tighter than ||, so Enter is accepted even while m_justEntered is still
-            // set. Only A from the active player is gated by it.
-            if (Keyboard.GetState().IsKeyDown(Keys.Enter) ||
-                (m_currentGamePadStates[m_activePlayer].IsButtonDown(Buttons.A)) && (m_justEntered == false))
+            // Enter, or A from the active player, is accepted only once m_justEntered is cleared.
+            if ((Keyboard.GetState().IsKeyDown(Keys.Enter) ||
+                m_currentGamePadStates[m_activePlayer].IsButtonDown(Buttons.A)) && (m_justEntered == false))
             {
                 // In trial mode only indices 0..3 (Levels 1 to 4) can be started.
                 if ((Guide.IsTrialMode) && (m_selection > 3))
@@ -272,6 +271,7 @@ namespace Rolling_Thunder.Scenes
             m_previousGamePadStates[1] = m_currentGamePadStates[1];
             m_previousGamePadStates[2] = m_currentGamePadStates[2];
             m_previousGamePadStates[3] = m_currentGamePadStates[3];
+            keyboardStatePrevious = keyboardStateCurrent;
 		}
 
         /// <summary>Draw</summary>

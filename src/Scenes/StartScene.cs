@@ -426,7 +426,8 @@ namespace Rolling_Thunder.Scenes
 
 			GraphicsDevice.Clear(Color.Black);
 
-			SpriteBatch.Begin(SpriteSortMode.FrontToBack, BlendState.AlphaBlend);
+			// Back to front, so the background at depth 1 lies under the text at depth 0.
+			SpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
 
 			m_cursor.Transform.Scale = scale;
 
