@@ -96,9 +96,22 @@ namespace Rolling_Thunder
             base.Draw(gameTime);
         }
 
+        /// <summary>
+        /// A speed pickup gives the player a timed powerup; a coin adds one to the score.
+        /// </summary>
         public void PickUp(PlayerBall player)
         {
-
+            switch (m_type)
+            {
+                case PowerupType.Speed:
+                    AbstractPowerup powerup = new AbstractPowerup(this.Game);
+                    powerup.Initialize(player, m_type);
+                    player.m_powerUps.Add(powerup);
+                    break;
+                case PowerupType.Coin:
+                    player.Score += 1;
+                    break;
+            }
         }
     }
 }

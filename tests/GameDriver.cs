@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using Rolling_Thunder;
 using Rolling_Thunder.Scenes;
@@ -57,12 +58,35 @@ namespace Rolling_Thunder.Tests
             }
         }
 
-        /// <summary>Goes to the start menu as the title does, with the storage device chosen.</summary>
+        /// <summary>
+        /// Goes to the start menu with the gamer of pad one, as the title does, and lets the start
+        /// menu choose the storage device.
+        /// </summary>
         public void ToStartMenu()
         {
+            Game.m_activeGamer = Gamer.SignedInGamers[0];
             Manager.ChangeScene(SceneManager.GameScenes.Start);
             Frames(2);
             Press(Keys.Up, Keys.Up, Keys.Up, Keys.Up);
+        }
+
+        /// <summary>Rolls out from the start menu and starts the level selected, as a player does.</summary>
+        public GameScene StartLevel()
+        {
+            ToStartMenu();
+            Frames(2, Keys.Enter);
+            Frames(1);
+            Frames(2, Keys.Enter);
+            Frames(1);
+            return Scene<GameScene>();
+        }
+
+        /// <summary>Runs frames with the keys held until the condition holds, at most the count.</summary>
+        public bool FramesUntil(Func<bool> condition, int count, params Keys[] held)
+        {
+            for (int i = 0; i < count && !condition(); i++)
+                Frames(1, held);
+            return condition();
         }
 
         public void Dispose()

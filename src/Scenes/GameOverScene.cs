@@ -13,7 +13,7 @@ namespace Rolling_Thunder.Scenes
         protected GamePadState gamePadStatePrevious;
 
         /// <summary>
-        /// p1win and p2win are never set here, so only the loss background can be chosen.
+        /// p1win is set from the previous game's victory on each entry; p2win is never set.
         /// </summary>
         bool p1loss=false;
         bool p1win = false;
@@ -40,9 +40,9 @@ namespace Rolling_Thunder.Scenes
         {      
             SceneManager scenemag = (SceneManager)Game.Services.GetService(typeof(SceneManager));
 
-            // A is read without checking the previous state, so any held press switches the scene
-            // at once.
-            if(GamePad.GetState(PlayerIndex.One).Buttons.A == ButtonState.Pressed)
+            // A and Enter are read without checking the previous state, so any held press switches
+            // the scene at once.
+            if(GamePad.GetState(PlayerIndex.One).Buttons.A == ButtonState.Pressed || Keyboard.GetState().IsKeyDown(Keys.Enter))
             {
                 scenemag.ChangeScene(SceneManager.GameScenes.LevelSelect);
             }
@@ -71,6 +71,7 @@ namespace Rolling_Thunder.Scenes
                 // leaves p1loss unchanged.
                 if (((GameScene)scenemag.m_previousScene).Player1.Position.Y < -10)
                     p1loss = true;
+                p1win = ((GameScene)scenemag.m_previousScene).Player1.Victory;
             }
             catch
             {
