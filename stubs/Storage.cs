@@ -19,7 +19,7 @@ namespace Microsoft.Xna.Framework.Storage
         }
 
         /// <summary>The storage root: the setting, or the local application data folder.</summary>
-        public static string Root
+        private static string Root
         {
             get
             {

@@ -12,7 +12,7 @@ namespace Rolling_Thunder.Sprites
     {
         private Texture2D m_texture;
         private SpriteBatch m_spriteBatch;
-        private Transformation m_transform = new Transformation();
+        private readonly Transformation m_transform = new Transformation();
         private Vector2 m_hotSpot;
 
         public Sprite(Game game)
@@ -48,13 +48,11 @@ namespace Rolling_Thunder.Sprites
         public Texture2D Texture
         {
             get { return m_texture; }
-            set { m_texture = value; }
         }
 
         public Transformation Transform
         {
             get { return m_transform; }
-            set { m_transform = value; }
         }
 
         public Vector2 SourceRectangleHotSpot
@@ -69,7 +67,7 @@ namespace Rolling_Thunder.Sprites
     /// </summary>
     public class FrameAnimation : Sprite
     {
-        private List<Rectangle> m_frames = new List<Rectangle>();
+        private readonly List<Rectangle> m_frames = new List<Rectangle>();
         private int m_frameDelay;
         private int m_currentFrame;
         private double m_frameTime;
@@ -107,7 +105,6 @@ namespace Rolling_Thunder.Sprites
         public List<Rectangle> Frames
         {
             get { return m_frames; }
-            set { m_frames = value; }
         }
 
         /// <summary>
