@@ -95,5 +95,20 @@ namespace Rolling_Thunder.Tests
             m_driver.Frames(1, Keys.Enter);
             Assert.IsType<GameScene>(m_driver.Manager.CurrentScene);
         }
+
+        [Fact]
+        public void LevelSelect_TrialModeStartsNoLevelPastTheFourth()
+        {
+            m_driver.Game.m_levelsUnlocked = 5;
+            m_driver.ToStartMenu();
+            m_driver.Frames(2, Keys.Enter);
+            m_driver.Press(Keys.Right, Keys.Right, Keys.Right, Keys.Right);
+            m_driver.Frames(3, Keys.Enter);
+            Assert.IsType<LevelSelectScene>(m_driver.Manager.CurrentScene);
+
+            m_driver.Press(Keys.Left);
+            m_driver.Frames(2, Keys.Enter);
+            Assert.IsType<GameScene>(m_driver.Manager.CurrentScene);
+        }
     }
 }
