@@ -45,14 +45,11 @@ namespace Rolling_Thunder
         ///</summary>
         public override void Update(GameTime gameTime)
         {
-            // TimeSpan.Seconds is only the seconds part of the time, truncated toward zero. A
-            // remaining time of -0.5 s still reports 0, so expiry is seen about one second after
-            // reaching zero.
+            // Expires on the update that takes the remaining time below zero, and only on that
+            // one, so later updates do not revert the change again.
             m_duration -= gameTime.ElapsedGameTime;
-            if (m_duration.Seconds < 0)
+            if (m_duration < TimeSpan.Zero && m_duration + gameTime.ElapsedGameTime >= TimeSpan.Zero)
             {
-                // Nothing here stops further updates. Each later update that still sees a negative
-                // Seconds value halves the speed values again.
                 this.OnExpiration();
             }
             base.Update(gameTime);

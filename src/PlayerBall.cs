@@ -105,17 +105,17 @@ namespace Rolling_Thunder
 
             this.BoundingSphere = new BoundingSphere(this.Position, this.Model.Meshes[1].BoundingSphere.Radius * this.Scale.X);
 
-            // Friction steps spin toward zero by a fixed amount. A spin smaller than the step can
-            // overshoot and flip sign, then jitter around zero.
+            // Friction steps spin toward zero by a fixed amount; a spin smaller than the step
+            // stops at zero.
             if (m_spinX > 0)
-                m_spinX -= m_friction;
-            if (m_spinX < 0)
-                m_spinX += m_friction;
+                m_spinX = Math.Max(m_spinX - m_friction, 0);
+            else if (m_spinX < 0)
+                m_spinX = Math.Min(m_spinX + m_friction, 0);
 
             if (m_spinZ > 0)
-                m_spinZ -= m_friction;
-            if (m_spinZ < 0)
-                m_spinZ += m_friction;
+                m_spinZ = Math.Max(m_spinZ - m_friction, 0);
+            else if (m_spinZ < 0)
+                m_spinZ = Math.Min(m_spinZ + m_friction, 0);
 
             // Camera pitch stays between -1.08 and 0.4 radians so the view cannot flip over the
             // ball.
@@ -130,13 +130,12 @@ namespace Rolling_Thunder
 
             for(int i = 0 ; i < m_powerUps.Count; i++){
                 m_powerUps[i].Update(gameTime);
-                // Only the Seconds component of the duration is checked, so an expiry is seen only
-                // once that field goes negative.
-                if (m_powerUps[i].m_duration.Seconds < 0)
+                // An expired power-up is removed as soon as its remaining time is below zero.
+                if (m_powerUps[i].m_duration < TimeSpan.Zero)
                 {
-                    // Removing at i shifts the next power-up into slot i, and that one is skipped
-                    // until the next frame.
-                    m_powerUps.RemoveAt(i);
+                    // Removing at i shifts the next power-up into slot i, so i steps back to
+                    // update it this frame too.
+                    m_powerUps.RemoveAt(i--);
                 }
             }
 

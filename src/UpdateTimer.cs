@@ -22,15 +22,14 @@ namespace Rolling_Thunder
             get { return m_assignment; }
             set 
             { 
-                // The check uses the stored value, not the new one. For example, a stored 70
-                // becomes 10 and the assigned value is dropped.
-                if (m_assignment < 60)
+                // A value of 60 or more wraps back by 60. For example, 70 becomes 10.
+                if (value < 60)
                 {
                     m_assignment = value;
                 }
                 else
                 {
-                    m_assignment = m_assignment - 60;
+                    m_assignment = value - 60;
                 }
             }
         }

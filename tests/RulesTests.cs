@@ -51,10 +51,15 @@ namespace Rolling_Thunder.Tests
             Assert.Single(ball.m_powerUps);
             Assert.Equal(400f, ball.m_acceleration);
 
+            AbstractPowerup powerup = ball.m_powerUps[0];
             ball.Update(Elapsed(1.6), false);
             Assert.Empty(ball.m_powerUps);
             Assert.Equal(200f, ball.m_acceleration);
             Assert.Equal(0.04f, ball.m_speedLimit);
+
+            // Updated past its expiry, it reverts nothing more.
+            powerup.Update(Elapsed(1));
+            Assert.Equal(200f, ball.m_acceleration);
         }
 
         [Fact]
@@ -98,6 +103,11 @@ namespace Rolling_Thunder.Tests
             Assert.Equal(59, timer.UpdatePhase);
             timer.Update(Elapsed(0));
             Assert.Equal(0, timer.UpdatePhase);
+
+            timer.Assignment = 70;
+            Assert.Equal(10, timer.Assignment);
+            timer.Assignment = 5;
+            Assert.Equal(5, timer.Assignment);
         }
 
         [Fact]
