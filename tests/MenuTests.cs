@@ -28,6 +28,7 @@ namespace Rolling_Thunder.Tests
             m_driver.Press(Keys.Enter);
             Assert.IsType<StartScene>(m_driver.Manager.CurrentScene);
             Assert.Equal(Environment.UserName, m_driver.Game.m_activeGamer.Gamertag);
+            Assert.Equal(0, m_driver.Game.m_activePlayer.number);
         }
 
         [Fact]
@@ -78,7 +79,7 @@ namespace Rolling_Thunder.Tests
             {
                 Console.SetOut(console);
             }
-            Assert.Contains("Slow down there, buddy!", output.ToString());
+            Assert.Equal(1, output.ToString().Split("Slow down there, buddy!").Length - 1);
             Assert.IsType<StartScene>(m_driver.Manager.CurrentScene);
         }
 
@@ -88,6 +89,7 @@ namespace Rolling_Thunder.Tests
             m_driver.ToStartMenu();
             m_driver.Frames(3, Keys.Enter);
             Assert.IsType<LevelSelectScene>(m_driver.Manager.CurrentScene);
+            Assert.Equal(0, m_driver.Game.m_activePlayer.number);
 
             m_driver.Frames(1);
             m_driver.Frames(1, Keys.Enter);
@@ -105,6 +107,7 @@ namespace Rolling_Thunder.Tests
             m_driver.Press(Keys.Right, Keys.Right, Keys.Right, Keys.Right);
             m_driver.Frames(3, Keys.Enter);
             Assert.IsType<LevelSelectScene>(m_driver.Manager.CurrentScene);
+            Assert.Equal(0, m_driver.Game.m_activePlayer.number);
 
             m_driver.Press(Keys.Left);
             m_driver.Frames(2, Keys.Enter);

@@ -179,9 +179,10 @@ namespace Rolling_Thunder.Scenes
                     // Enter only gets this far once it has been released since the scene was
                     // entered, because m_justEntered is cleared only while Enter is up. A held
                     // Enter key that opened this scene therefore cannot pick a menu item in the
-                    // same frame. Without an Enter press, a pad only continues on a fresh A or
-                    // Start press, meaning down this frame and up the frame before.
-                    if (Keyboard.GetState().IsKeyUp(Keys.Enter) || m_justEntered)
+                    // same frame. Enter counts in slot 0's pass only. Otherwise a pad only
+                    // continues on a fresh A or Start press, meaning down this frame and up the
+                    // frame before.
+                    if (Keyboard.GetState().IsKeyUp(Keys.Enter) || m_justEntered || i > 0)
                     {
                         if (!(m_currentGamePadStates[i].Buttons.A == ButtonState.Pressed && m_previousGamePadStates[i].Buttons.A != ButtonState.Pressed))
                         {
