@@ -70,6 +70,7 @@ namespace Microsoft.Xna.Framework.Storage
     public sealed class StorageContainer : IDisposable
     {
         private readonly string m_folder;
+        private bool m_disposed;
 
         internal StorageContainer(string folder)
         {
@@ -96,13 +97,16 @@ namespace Microsoft.Xna.Framework.Storage
             File.Delete(PathOf(file));
         }
 
-        /// <summary>A folder holds nothing open, so there is nothing to release.</summary>
+        /// <summary>A disposed container does no more file work.</summary>
         public void Dispose()
         {
+            m_disposed = true;
         }
 
         private string PathOf(string file)
         {
+            if (m_disposed)
+                throw new ObjectDisposedException(GetType().Name);
             return Path.Combine(m_folder, file);
         }
     }

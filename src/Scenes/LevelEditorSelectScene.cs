@@ -220,6 +220,12 @@ namespace Rolling_Thunder.Scenes
                     container.Dispose();
                     CreateEmptyLevels(i, container);
                 }
+
+                // The container above is disposed, so a fresh one is opened to count the levels.
+                result = (Game as GameCore).m_storageDevice.BeginOpenContainer("RollingHotBalls", null, null);
+                result.AsyncWaitHandle.WaitOne();
+                container = (Game as GameCore).m_storageDevice.EndOpenContainer(result);
+                result.AsyncWaitHandle.Close();
             }
 
 
