@@ -183,8 +183,8 @@ namespace Rolling_Thunder
             // reuse one cached asset.
             m_whiteTexture = Game.Content.Load<Texture2D>("textures/white");
             m_model = new ShadedModel(Game);
-            // The model is placed using the position and scale given here, so later changes to
-            // Position or Scale reach the model only through the World matrix.
+            // The model is placed using the position and scale given here; each draw hands it the
+            // box's current placement.
             m_model.Initialize(position, scale, Game.Content.Load<Model>("models/box1x1y1z"), false);
 
             // The base Initialize call comes after the model is set up so that LoadContent
@@ -209,9 +209,14 @@ namespace Rolling_Thunder
                     Matrix.CreateRotationX(Rotation.X) * Matrix.CreateRotationY(Rotation.Y) * Matrix.CreateRotationZ(Rotation.Z) *
                     Matrix.CreateTranslation(Position);
 
-            // This draws with the texture passed in by the caller, not m_texture, and the shared
-            // model receives the lighting values as given. World is computed above but is not
-            // passed to the model.
+            // The model builds the same world matrix from the box's placement, given here. This
+            // draws with the texture passed in by the caller, not m_texture, and the model
+            // receives the lighting values as given.
+            m_model.Position = Position;
+            m_model.Scale = Scale;
+            m_model.RotX = Rotation.X;
+            m_model.RotY = Rotation.Y;
+            m_model.RotZ = Rotation.Z;
             m_model.DrawWithTransparency(gameTime, ref view, ref projection, lookAt, camPos, sunPos, sunPower, diffuseColor, diffuseIntensity, ambientColor, ambientIntensity, enableCubeMap, texture, tileX, tileY);
             base.Draw(gameTime);
 

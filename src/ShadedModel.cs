@@ -128,18 +128,18 @@ namespace Rolling_Thunder
         /// </summary>
         public virtual void Draw(GameTime gameTime, ref Matrix view, ref Matrix projection, Vector3 lookAt, Vector3 camPos, Vector3 sunPos, float sunPower, Vector4 diffuseColor, float diffuseIntensity, Vector4 ambientColor, float ambientIntensity, bool enableCubeMap, Texture2D texture)
         {
-            int index;
+            // textureList holds one entry per mesh part across all meshes, so the index runs on
+            // from one mesh to the next.
+            int index = 0;
             // Draw the model.
             foreach (ModelMesh mesh in m_model.Meshes)
             {
-                index = 0;
-                // These settings go on the single shared effect, and mesh.Draw runs only after the
-                // loop. Every part of a mesh is therefore drawn with the values from the last
-                // pass, including the texture at the last index.
-                for (int i = 0; i < mesh.Effects.Count; i++)
+                // These settings go on the single shared effect, so each part is drawn right after
+                // its own settings, with its own texture.
+                foreach (ModelMeshPart part in mesh.MeshParts)
                 {
-                    // The bone transforms are recopied on every pass, although they are the same
-                    // for all passes within one Draw call.
+                    // The bone transforms are recopied for every part, although they are the same
+                    // for all parts within one Draw call.
                     Matrix[] transforms = new Matrix[m_model.Bones.Count];
                     m_model.CopyAbsoluteBoneTransformsTo(transforms);
                     // Order matters: scale, then rotate about X, Y and Z in that order, then the
@@ -154,9 +154,6 @@ namespace Rolling_Thunder
                     m_effect.EyeDirection = new Vector4(lookAt, 0.0f);
                     if (textureList != null)
                     {
-                        // textureList holds one entry per mesh part, in mesh-part order, but index
-                        // restarts at 0 for each mesh. The list count must cover the largest
-                        // number of parts in any one mesh.
                         m_effect.Texture = textureList[index];
                     }
                     else
@@ -183,8 +180,8 @@ namespace Rolling_Thunder
                     //Untransparent model
                     m_effect.GetEffect.CurrentTechnique = m_effect.GetEffect.Techniques["Technique1"];
                     index++;
+                    DrawPart(part);
                 }
-                mesh.Draw();   
             }
             base.Draw(gameTime);
         }
@@ -195,12 +192,11 @@ namespace Rolling_Thunder
         /// </summary>
         public virtual void DrawWithTransparency(GameTime gameTime, ref Matrix view, ref Matrix projection, Vector3 lookAt, Vector3 camPos, Vector3 sunPos, float sunPower, Vector4 diffuseColor, float diffuseIntensity, Vector4 ambientColor, float ambientIntensity, bool enableCubeMap, Texture2D texture, float tileX, float tileY)
         {
-            int index;
+            int index = 0;
             // Draw the model.
             foreach (ModelMesh mesh in m_model.Meshes)
             {
-                index = 0;
-                foreach (Effect currentEffect in mesh.Effects)
+                foreach (ModelMeshPart part in mesh.MeshParts)
                 {
                     // The tile values stay on the shared effect after this call, so a later Draw
                     // call also inherits them.
@@ -241,10 +237,25 @@ namespace Rolling_Thunder
                     //Transparent model
                     m_effect.GetEffect.CurrentTechnique = m_effect.GetEffect.Techniques["Opacity"];
                     index++;
+                    DrawPart(part);
                 }
-                mesh.Draw();
             }
             base.Draw(gameTime);
+        }
+
+        /// <summary>
+        /// Draws one mesh part with its effect as it is set now, as ModelMesh.Draw does for
+        /// every part.
+        /// </summary>
+        private void DrawPart(ModelMeshPart part)
+        {
+            GraphicsDevice.SetVertexBuffer(part.VertexBuffer);
+            GraphicsDevice.Indices = part.IndexBuffer;
+            foreach (EffectPass pass in part.Effect.CurrentTechnique.Passes)
+            {
+                pass.Apply();
+                GraphicsDevice.DrawIndexedPrimitives(PrimitiveType.TriangleList, part.VertexOffset, part.StartIndex, part.PrimitiveCount);
+            }
         }
 
         public Vector3 Position
