@@ -63,6 +63,7 @@ namespace Rolling_Thunder
         protected override void UnloadContent()
         {
             this.m_model.Dispose();
+            be.Dispose();
             base.UnloadContent();
         }
 

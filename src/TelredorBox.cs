@@ -104,6 +104,10 @@ namespace Rolling_Thunder
             m_boxHeightY = scale.Y;
             m_boxLengthZ = scale.Z;
 
+            // BuildShape makes new buffers, so the old ones are released first.
+            m_vertexBuffer.Dispose();
+            m_vertexBuffer2.Dispose();
+            m_vertexBuffer3.Dispose();
             this.BuildShape();
         }
 

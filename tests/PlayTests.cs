@@ -42,6 +42,7 @@ namespace Rolling_Thunder.Tests
             Assert.True(m_driver.FramesUntil(() => m_driver.Manager.CurrentScene is GameOverScene, 200));
             Assert.Equal("backgrounds/p1win", GameOverBackground());
 
+            m_driver.Frames(1);
             m_driver.Frames(1, Keys.Enter);
             Assert.IsType<LevelSelectScene>(m_driver.Manager.CurrentScene);
         }
@@ -54,6 +55,7 @@ namespace Rolling_Thunder.Tests
             Assert.True(game.Player1.Position.Y < -10);
             Assert.Equal("backgrounds/p1loss", GameOverBackground());
 
+            m_driver.Frames(1);
             m_driver.Frames(1, Keys.Enter);
             m_driver.Frames(1);
             m_driver.Frames(2, Keys.Enter);

@@ -40,9 +40,10 @@ namespace Rolling_Thunder.Scenes
         {      
             SceneManager scenemag = (SceneManager)Game.Services.GetService(typeof(SceneManager));
 
-            // A and Enter are read without checking the previous state, so any held press switches
-            // the scene at once.
-            if(GamePad.GetState(PlayerIndex.One).Buttons.A == ButtonState.Pressed || Keyboard.GetState().IsKeyDown(Keys.Enter))
+            // A press held from the game does not count until A and Enter have been released.
+            if (GamePad.GetState(PlayerIndex.One).Buttons.A == ButtonState.Released && Keyboard.GetState().IsKeyUp(Keys.Enter))
+                m_justEntered = false;
+            if((GamePad.GetState(PlayerIndex.One).Buttons.A == ButtonState.Pressed || Keyboard.GetState().IsKeyDown(Keys.Enter)) && !m_justEntered)
             {
                 scenemag.ChangeScene(SceneManager.GameScenes.LevelSelect);
             }
@@ -88,6 +89,7 @@ namespace Rolling_Thunder.Scenes
 
             // This cast has no guard, so entering from a scene other than GameScene throws.
             m_score = ((GameScene)scenemag.m_previousScene).Player1.Score;
+            m_justEntered = true;
 
             base.OnEnter();
         }
