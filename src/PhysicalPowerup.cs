@@ -20,7 +20,7 @@ namespace Rolling_Thunder
         public PowerupType m_type;
         public float m_rotationSpeed;
 
-        BasicEffect be;
+        BasicEffect m_basicEffect;
         Model simpleModel;
 
         public PhysicalPowerup(Game game)
@@ -56,14 +56,14 @@ namespace Rolling_Thunder
 
             base.Initialize();
 
-            be = new BasicEffect(GraphicsDevice);
+            m_basicEffect = new BasicEffect(GraphicsDevice);
             simpleModel = model;
         }
 
         protected override void UnloadContent()
         {
             this.m_model.Dispose();
-            be.Dispose();
+            m_basicEffect.Dispose();
             base.UnloadContent();
         }
 
@@ -88,7 +88,7 @@ namespace Rolling_Thunder
                 foreach (ModelMeshPart part in mesh.MeshParts)
                 {
                     // Every part shares the one effect, replacing the model's loaded effects.
-                    part.Effect = be;
+                    part.Effect = m_basicEffect;
                 }
             }
             

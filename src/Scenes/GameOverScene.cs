@@ -38,14 +38,14 @@ namespace Rolling_Thunder.Scenes
 
         public override void Update(GameTime gameTime)
         {      
-            SceneManager scenemag = (SceneManager)Game.Services.GetService(typeof(SceneManager));
+            SceneManager sceneManager = (SceneManager)Game.Services.GetService(typeof(SceneManager));
 
             // A press held from the game does not count until A and Enter have been released.
             if (GamePad.GetState(PlayerIndex.One).Buttons.A == ButtonState.Released && Keyboard.GetState().IsKeyUp(Keys.Enter))
                 m_justEntered = false;
             if((GamePad.GetState(PlayerIndex.One).Buttons.A == ButtonState.Pressed || Keyboard.GetState().IsKeyDown(Keys.Enter)) && !m_justEntered)
             {
-                scenemag.ChangeScene(SceneManager.GameScenes.LevelSelect);
+                sceneManager.ChangeScene(SceneManager.GameScenes.LevelSelect);
             }
 
             base.Update(gameTime);
@@ -64,15 +64,15 @@ namespace Rolling_Thunder.Scenes
 
         public override void OnEnter()
         {
-            SceneManager scenemag = (SceneManager)Game.Services.GetService(typeof(SceneManager));
+            SceneManager sceneManager = (SceneManager)Game.Services.GetService(typeof(SceneManager));
 
             try
             {
                 // Cast fails when the previous scene is not a GameScene; the empty catch then
                 // leaves p1loss unchanged.
-                if (((GameScene)scenemag.m_previousScene).Player1.Position.Y < -10)
+                if (((GameScene)sceneManager.m_previousScene).Player1.Position.Y < -10)
                     p1loss = true;
-                p1win = ((GameScene)scenemag.m_previousScene).Player1.Victory;
+                p1win = ((GameScene)sceneManager.m_previousScene).Player1.Victory;
             }
             catch
             {
@@ -88,7 +88,7 @@ namespace Rolling_Thunder.Scenes
                 background = Game.Content.Load<Texture2D>("backgrounds/p2win");
 
             // This cast has no guard, so entering from a scene other than GameScene throws.
-            m_score = ((GameScene)scenemag.m_previousScene).Player1.Score;
+            m_score = ((GameScene)sceneManager.m_previousScene).Player1.Score;
             m_justEntered = true;
 
             base.OnEnter();

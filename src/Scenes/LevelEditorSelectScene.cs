@@ -54,19 +54,19 @@ namespace Rolling_Thunder.Scenes
         public override void Initialize()
         {
             SpriteBatch spriteBatch = SpriteBatch;
-            Texture2D cont = Game.Content.Load<Texture2D>(@"sprites/cursor");
+            Texture2D cursorTexture = Game.Content.Load<Texture2D>(@"sprites/cursor");
 
             m_cursor = new FrameAnimation(Game);
-            m_cursor.Initialize(ref cont, ref spriteBatch);
+            m_cursor.Initialize(ref cursorTexture, ref spriteBatch);
             m_cursor.Transform.Position = new Vector2(100, 500);
             m_cursor.FrameDelay = 50;
 
             // The cursor sheet is one row of square frames, height by height. A 256x64 strip gives
             // 4 frames.
-            for (int i = 0; i < (cont.Width / cont.Height); i++)
+            for (int i = 0; i < (cursorTexture.Width / cursorTexture.Height); i++)
             {
 
-                m_cursor.Frames.Add(new Rectangle(cont.Height * i, 0, cont.Height, cont.Height
+                m_cursor.Frames.Add(new Rectangle(cursorTexture.Height * i, 0, cursorTexture.Height, cursorTexture.Height
                 ));
             }
 

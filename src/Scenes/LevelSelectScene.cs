@@ -425,16 +425,16 @@ namespace Rolling_Thunder.Scenes
 
         public void LoadTimes()
         {
-            StorageDevice m_storageDevice = ((GameCore)Game).m_storageDevice;
-            int intType = 0;
+            StorageDevice storageDevice = ((GameCore)Game).m_storageDevice;
+            int levelsUnlocked = 0;
 
             // Blocks the update thread until the container opens.
-            IAsyncResult result = m_storageDevice.BeginOpenContainer("RollingHotBalls", null, null);
+            IAsyncResult result = storageDevice.BeginOpenContainer("RollingHotBalls", null, null);
 
             result.AsyncWaitHandle.WaitOne();
 
 
-            StorageContainer fileContainer = m_storageDevice.EndOpenContainer(result);
+            StorageContainer fileContainer = storageDevice.EndOpenContainer(result);
 
 
             result.AsyncWaitHandle.Close();
@@ -454,9 +454,9 @@ namespace Rolling_Thunder.Scenes
             Stream fileStream = fileContainer.OpenFile(filenameN, FileMode.Open);
 
             System.Xml.Serialization.XmlSerializer serializer = new
-                System.Xml.Serialization.XmlSerializer(intType.GetType());
-            intType = (int)serializer.Deserialize(fileStream);
-            ((GameCore)Game).m_levelsUnlocked = intType;
+                System.Xml.Serialization.XmlSerializer(levelsUnlocked.GetType());
+            levelsUnlocked = (int)serializer.Deserialize(fileStream);
+            ((GameCore)Game).m_levelsUnlocked = levelsUnlocked;
             // A stored 0 is raised to 1, so at least one level is always listed.
             if (((GameCore)Game).m_levelsUnlocked == 0)
             {
