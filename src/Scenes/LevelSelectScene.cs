@@ -84,7 +84,7 @@ namespace Rolling_Thunder.Scenes
 		{
 
             SpriteBatch spriteBatch = SpriteBatch;
-            Texture2D texture = (Texture2D)base.Game.Content.Load<Texture2D>("sprites/cursor");
+            Texture2D texture = base.Game.Content.Load<Texture2D>("sprites/cursor");
 
             m_cursor = new FrameAnimation(base.Game);
             m_cursor.Initialize(ref texture, ref spriteBatch);
@@ -114,7 +114,7 @@ namespace Rolling_Thunder.Scenes
             m_previousGamePadStates.Add(new GamePadState());
             m_previousGamePadStates.Add(new GamePadState());
 
-            texture = (Texture2D)base.Game.Content.Load<Texture2D>("backgrounds/levelselect");
+            texture = base.Game.Content.Load<Texture2D>("backgrounds/levelselect");
 
             background = new Sprite(base.Game);
             background.Initialize(ref texture, ref spriteBatch);

@@ -255,7 +255,7 @@ namespace Rolling_Thunder.Scenes
 			// so a press still held from the previous scene does not pick an item.
 			if (!currentKeyboardState.IsKeyDown(Keys.Enter))
 			{
-				if (((GamePadState)m_currentGamePadStates[((GameCore)Game).m_activePlayer.number]).Buttons.A == ButtonState.Released)
+				if (m_currentGamePadStates[((GameCore)Game).m_activePlayer.number].Buttons.A == ButtonState.Released)
 				{
 					m_justEntered = false;
 				}
