@@ -66,20 +66,8 @@ namespace Rolling_Thunder
 
         public virtual void Update(GameTime gameTime)
         {
-            KeyboardState currState = Keyboard.GetState();
-
             // Update the ViewFrustum with latest from view and projection
             m_viewFrustum.Matrix = this.View * this.Projection;
-
-            // forward, up and left are computed but not used below.
-            Vector3 forward = m_rotation.Forward;
-            forward.Normalize();
-
-            Vector3 up = m_rotation.Up;
-            up.Normalize();
-
-            Vector3 left = m_rotation.Right;
-            left.Normalize();
 
             // New code that allows roll camera
             m_rotation *= Matrix.CreateFromAxisAngle(m_rotation.Right, m_pitch);

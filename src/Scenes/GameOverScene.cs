@@ -56,7 +56,7 @@ namespace Rolling_Thunder.Scenes
             SpriteBatch.Begin();
             // Background stays null if no flag is set, so drawing requires p1loss to have been set
             // on entry.
-            SpriteBatch.Draw(background, Vector2.Zero * 0, Color.White);
+            SpriteBatch.Draw(background, Vector2.Zero, Color.White);
             SpriteBatch.DrawString(spriteFont, "P1 score: "+m_score.ToString(), new Vector2(600, 300), Color.Black);
             SpriteBatch.End();
             base.Draw(gameTime);

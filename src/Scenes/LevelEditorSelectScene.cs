@@ -209,7 +209,7 @@ namespace Rolling_Thunder.Scenes
             {
                 // A missing userLevel1 is taken to mean no levels exist, and blank files are then
                 // written.
-                Stream stream1 = container.OpenFile("userLevel" + (1).ToString() + ".xml", FileMode.Open);
+                Stream stream1 = container.OpenFile("userLevel1.xml", FileMode.Open);
                 stream1.Close();
             }
             catch
@@ -236,7 +236,7 @@ namespace Rolling_Thunder.Scenes
                 // higher levels.
                 while (true)
                 {
-                    Stream stream1 = container.OpenFile("userLevel" + (levelIndex).ToString() + ".xml", FileMode.Open);
+                    Stream stream1 = container.OpenFile("userLevel" + levelIndex.ToString() + ".xml", FileMode.Open);
                     m_numberOfLevels++;
                     levelIndex++;
                     stream1.Close();

@@ -280,10 +280,6 @@ namespace Rolling_Thunder.Scenes
             Viewport viewport = this.GraphicsDevice.Viewport;
             Rectangle titleSafeArea = viewport.TitleSafeArea;
 
-            Vector2 scale = new Vector2();
-            scale.X = (float)titleSafeArea.Width / (float)background.Texture.Width;
-            scale.Y = (float)titleSafeArea.Height / (float)background.Texture.Height;
-
             // Immediate mode draws in call order, so the background must come before the text.
             base.SpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.AlphaBlend);
 

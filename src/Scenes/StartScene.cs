@@ -90,7 +90,7 @@ namespace Rolling_Thunder.Scenes
 			Texture2D backgroundTexture = Game.Content.Load<Texture2D>("backgrounds/title");
 			background = new Sprite(Game);
 			background.Initialize(ref backgroundTexture, ref spriteBatch);
-			background.Transform.Depth = (1.0f);
+			background.Transform.Depth = 1.0f;
 			background.Transform.Position = new Vector2(640.0f, 360.0f);
 
 			fancyFont = Game.Content.Load<SpriteFont>("fonts/fancyfont");
@@ -250,10 +250,9 @@ namespace Rolling_Thunder.Scenes
 			#endregion
 
 			// Check for enter or A press to select something...
-			KeyboardState currentKeyboardState = Keyboard.GetState();
 			// The entry flag clears only once Enter is up and the active player's A is released,
 			// so a press still held from the previous scene does not pick an item.
-			if (!currentKeyboardState.IsKeyDown(Keys.Enter))
+			if (!keyboardStateCurrent.IsKeyDown(Keys.Enter))
 			{
 				if (m_currentGamePadStates[((GameCore)Game).m_activePlayer.number].Buttons.A == ButtonState.Released)
 				{

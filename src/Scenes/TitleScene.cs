@@ -255,8 +255,6 @@ namespace Rolling_Thunder.Scenes
 
             SpriteBatch.Begin(SpriteSortMode.BackToFront, BlendState.AlphaBlend);
 
-            SceneManager manager = (SceneManager)Game.Services.GetService(typeof(SceneManager));
-
             // GetTexture is only called while the player is not stopped. After that, videoTexture
             // keeps the last frame it got.
             if (videoPlayer.State != MediaState.Stopped)
@@ -318,7 +316,7 @@ namespace Rolling_Thunder.Scenes
                     if (videoPlayer.PlayPosition >= TimeSpan.FromSeconds(4.3f))
                     {
                         SpriteBatch.DrawString(fancyFontSmall, slogans[selectedSlogan], new Vector2(safeRect.Width * 0.5f - (fancyFontSmall.MeasureString(slogans[selectedSlogan]).X * 0.5f - safeRect.X), safeRect.Height * .9f), Color.White);
-                        SpriteBatch.DrawString(font30, "[HILARIOUS DEV NAME HERE]", new Vector2(safeRect.Width * 0.5f - (font30.MeasureString("[HILARIOUS DEV NAME HERE]").X * 0.5f - safeRect.X), safeRect.Height * .8f), Color.White);
+                        SpriteBatch.DrawString(font30, devName, new Vector2(safeRect.Width * 0.5f - (font30.MeasureString(devName).X * 0.5f - safeRect.X), safeRect.Height * .8f), Color.White);
                     }
 
                 }
